@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using System.IO;
+using System.Threading.Tasks;
 
 namespace Updater
 {
@@ -48,9 +49,21 @@ namespace Updater
 
                 // Overwrite is on so existing application files get replaced. Each file is deleted
                 // only after its copy succeeds, so a rerun picks up just the files not yet
-                // installed.
-                File.Copy(filePath, destFile, true);
-                File.Delete(filePath);
+                // installed. The copy runs off the UI thread so the window keeps repainting.
+                try
+                {
+                    await Task.Run(() =>
+                    {
+                        File.Copy(filePath, destFile, true);
+                        File.Delete(filePath);
+                    });
+                }
+                catch (Exception ex)
+                {
+                    // A locked or read-only target (e.g. the application is still running) stops the install.
+                    MessageBox.Show("Update failed: " + ex.Message + "\nClose the application and run the updater again.", "Peldavan Updater", MessageBoxButton.OK, MessageBoxImage.Error);
+                    Environment.Exit(1);
+                }
                 filesCopied++;
 
                 // Update progress bar
